@@ -45,7 +45,7 @@ public class SQ_Labyrinthe_MANAGER : MonoBehaviour
         smoothAngles = new float[smoothNB];
         // Fill the whole window with the current angle so the first averages aren't pulled towards
         // zero.
-        for (int i = 0; i < smoothNB; i++) smoothAngles[i] = camAngle.HorizontalAngle;
+        for (int i = 0; i < smoothNB; i++) smoothAngles[i] = (float)camAngle.HorizontalAngle;
 
         emissionMod = ballParticleSys.emission;
         flowerMat = flower.GetComponent<Renderer>().material;
@@ -57,7 +57,7 @@ public class SQ_Labyrinthe_MANAGER : MonoBehaviour
     {
         if (labySceneDeFace.activeSelf)
         {
-            float temp = camAngle.HorizontalAngle;
+            float temp = (float)camAngle.HorizontalAngle;
             // Shift the window left by one and put the newest angle last, keeping the last
             // smoothNB frames.
             for (int i = 0; i < smoothNB-1; i++) smoothAngles[i] = smoothAngles[i+1];

@@ -50,7 +50,7 @@ public class SQ_VillaPapillon : MonoBehaviour {
         LifeTime -= Time.deltaTime;
         if (LifeTime< 0f) {
             isStressed = false;
-            GetComponent<B_PapillonFadeOut>().enabled = true;
+            GetComponent<G_FlowerFadeOut>().enabled = true;
             if (this.Generator != null) {
                 this.Generator.Papillons.Remove(this);
             }
