@@ -79,5 +79,10 @@ public abstract class SceneTest
         return audio;
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", got " + actual);
+    }
+
     protected static int Played() { return GameObject.Find("audioMANAGER").GetComponent<AudioSource>().played.Count; }
 }
