@@ -73,6 +73,7 @@ public static class Program
         image.TrackerLost();
         Play(1f);
         Print("image lost");
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     static void Play(float seconds)

@@ -49,7 +49,7 @@ namespace UnityEngine
         Vector3[] normalList = new Vector3[0];
 
         public Vector3[] vertices { get { return (Vector3[])vertexList.Clone(); } set { vertexList = (Vector3[])value.Clone(); } }
-        public Vector3[] normals { get { return (Vector3[])normalList.Clone(); } set { normalList = (Vector3[])value.Clone(); } }
+        public Vector3[] normals { get { return (Vector3[])normalList.Clone(); } }
     }
 
     public class MeshFilter : Component

@@ -10,7 +10,7 @@ using Xunit;
 /// Builds scenes as the engine would load them: a fresh scene and settings folder for each test,
 /// a main camera at the origin looking along +Z, and touches aimed at world points.
 /// </summary>
-public abstract class SceneTest
+public abstract class SceneTest : IDisposable
 {
     protected SceneTest()
     {
@@ -22,6 +22,11 @@ public abstract class SceneTest
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
     protected static T Add<T>(string name) where T : Component
