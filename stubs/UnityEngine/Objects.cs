@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Resources.Clone((GameObject)original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-        public override string ToString() { return name; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
