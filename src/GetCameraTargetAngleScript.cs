@@ -38,7 +38,7 @@ public class GetCameraTargetAngleScript : MonoBehaviour
             HorizontalAngle = HorizontalAngle / System.Math.PI * 180;
             VerticalAngle = VerticalAngle / System.Math.PI * 180;
 
-            Quaternion inverse_camera_rotation = LookingCamera.transform.rotation * Quaternion.Inverse(this.transform.rotation);
+            Quaternion inverse_camera_rotation = Quaternion.Inverse(this.transform.rotation) * LookingCamera.transform.rotation;
 
 
             // eulerAngles runs from 0 to 360, so values above 180 are shifted down, turning 350

@@ -46,8 +46,9 @@ public class H_MicrophoneInput : MonoBehaviour
         GetComponent<AudioSource>().loop = true;
         
         // Spins until the device has written samples, so playback starts with captured audio
-        // instead of an empty clip.
-        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0) { }
+        // instead of an empty clip; one second at most, so that a busy device cannot freeze the game.
+        float waitEnd = Time.realtimeSinceStartup + 1f;
+        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0 && Time.realtimeSinceStartup < waitEnd) { }
 
         GetComponent<AudioSource>().Play();
         isActive = true;

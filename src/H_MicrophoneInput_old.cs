@@ -30,8 +30,10 @@ public class H_MicrophoneInput_old : MonoBehaviour
         GetComponent<AudioSource>().clip = Microphone.Start(Microphone.devices[(Microphone.devices.Length - 1)], true, 10, 44100);
         GetComponent<AudioSource>().loop = true;
         GetComponent<AudioSource>().mute = true;
-        // Waits until the device has produced samples before playback begins.
-        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0)
+        // Waits until the device has produced samples before playback begins, one second at most
+        // so that a busy device cannot freeze the game.
+        float waitEnd = Time.realtimeSinceStartup + 1f;
+        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0 && Time.realtimeSinceStartup < waitEnd)
         { }
 
         GetComponent<AudioSource>().Play();
@@ -44,7 +46,8 @@ public class H_MicrophoneInput_old : MonoBehaviour
         GetComponent<AudioSource>().clip = Microphone.Start(Microphone.devices[(Microphone.devices.Length - 1)], true, 10, 44100);
         GetComponent<AudioSource>().loop = true;
         GetComponent<AudioSource>().mute = true;
-        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0)
+        float waitEnd = Time.realtimeSinceStartup + 1f;
+        while (Microphone.GetPosition(Microphone.devices[(Microphone.devices.Length - 1)]) <= 0 && Time.realtimeSinceStartup < waitEnd)
         { }
 
         GetComponent<AudioSource>().Play();

@@ -67,14 +67,14 @@ public class SQ_MairieTrancheScript : MonoBehaviour {
 
                             while (transform.localPosition.x < -10f)
                                 transform.localPosition += new Vector3(20, 0, 0);
+
+                            previousTouchPosition = transform.InverseTransformPoint(hitInfo.point);
                         }
 
                         if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
                         {
                             beeingMoved = false;
                         }
-
-                        previousTouchPosition = transform.InverseTransformPoint(hitInfo.point);
                     }
                 }
             }
@@ -94,6 +94,7 @@ public class SQ_MairieTrancheScript : MonoBehaviour {
                             {
                                 beeingMoved = true;
                                 movingTouchFingerID = t.fingerId;
+                                _currentPosition = -1;
                                 previousTouchPosition = transform.InverseTransformPoint(hitInfo.point);
                                 // The return skips snapping on the frame the slice is grabbed.
                                 return;

@@ -199,7 +199,7 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
                 // For one second after switching mode the angle blends from the old source to the
                 // new one to avoid a jump.
                 if (Time.time -autoRotationBeginTime < 1f) {
-                    rotateAngle = Mathf.Lerp(rotationCameraRelativeProjected_Z, customAngle, Time.time - autoRotationBeginTime);
+                    rotateAngle = Mathf.Lerp(Mathf.Clamp(rotationCameraRelativeProjected_Z, -30f, 30f), customAngle, Time.time - autoRotationBeginTime);
                 } else {
                     rotateAngle = customAngle;
                 }

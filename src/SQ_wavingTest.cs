@@ -82,7 +82,7 @@ public class SQ_wavingTest : MonoBehaviour {
             Shake();
         }
 
-        if (intensity != oldIntensity) {
+        if (intensity != oldIntensity && oldIntensity != 0) {
             updateIntensity();
         }
         oldIntensity = intensity;

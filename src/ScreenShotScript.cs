@@ -96,9 +96,12 @@ public class ScreenShotScript : MonoBehaviour
         fileNumber = PlayerPrefs.GetInt("FileNumber", 0);
         // increase number of pictures taken
         fileNumber += 1;
+        // skip numbers already in the camera folder, as after a reinstall resets the saved count
+        while (File.Exists(myDCIMFolderLocation + filePrefix + fileNumber + ".png"))
+            fileNumber += 1;
         PlayerPrefs.SetInt("FileNumber", fileNumber);
-        // define final file name
-        fileName = filePrefix + fileNumber + ".jpg";
+        // define final file name (the screen capture is PNG data)
+        fileName = filePrefix + fileNumber + ".png";
         // save PNG/JPEG to the internal application folder
         ScreenCapture.CaptureScreenshot(fileName);
         // reset countdown timer for file renaming and moving tasks
@@ -147,7 +150,7 @@ public class ScreenShotScript : MonoBehaviour
             // refresh Android image library so that your image viewer can see the files
             if (Application.platform != RuntimePlatform.Android)
             {
-                return;
+                continue;
             }
 
             using (AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))

@@ -145,6 +145,13 @@ public class StartJobsTests : SceneTest
         Assert.Equal(-20f, angles.CameraTiltY, 3);
         Assert.Equal(5f, angles.CameraTiltZ, 3);
         Assert.Equal(0, unwatched.HorizontalAngle);
+
+        // The tilts are the camera's turn as the target sees it, however the target is turned.
+        angles.transform.rotation = Quaternion.Euler(0, 90, 0);
+        angles.LookingCamera.transform.rotation = angles.transform.rotation * Quaternion.Euler(0, 0, 20);
+        Host.Frame(0.02f);
+        Assert.Equal(0f, angles.CameraTiltX, 3);
+        Assert.Equal(20f, angles.CameraTiltZ, 3);
     }
 
     [Fact]

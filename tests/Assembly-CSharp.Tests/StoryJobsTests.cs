@@ -125,6 +125,18 @@ public class StoryJobsTests : SceneTest
         Assert.False(mairie.puzzleIsLocked);
         Assert.True(mairie.scene1.activeSelf);
         Assert.NotEqual(0f, mairie.tranches[1].transform.localPosition.x);
+
+        // A placed slice held away from 0 no longer counts as placed, and a finger that slides off
+        // every collider and back leaves it where it was.
+        SQ_MairieTrancheScript held = mairie.tranches[1];
+        Drag(held, -held.transform.localPosition.x);
+        Vector3 on = new Vector3(0.1f, held.transform.position.y, 40);
+        Host.Frame(0.05f, TouchAt(on, TouchPhase.Began, 1));
+        Host.Frame(0.05f, TouchAt(on + new Vector3(0.05f, 0, 0), TouchPhase.Moved, 1));
+        Assert.NotEqual(0, held.currentPosition);
+        Host.Frame(0.05f, TouchAt(new Vector3(0, 20, 40), TouchPhase.Moved, 1));
+        Host.Frame(0.05f, TouchAt(on + new Vector3(0.05f, 0, 0), TouchPhase.Moved, 1));
+        Assert.Equal(2f, held.transform.localPosition.x, 3);
     }
 
     /// <summary>A swipe on the quad; gives the notes played as the finger lifts.</summary>

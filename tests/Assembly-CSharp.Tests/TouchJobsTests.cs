@@ -130,14 +130,21 @@ public class TouchJobsTests : SceneTest
             Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "Rentaria*"));
 
             Host.Frame(0.05f, TouchAt(button.transform.position));
-            string taken = Path.Combine(Application.persistentDataPath, "Rentaria1.jpg");
+            string taken = Path.Combine(Application.persistentDataPath, "Rentaria1.png");
             Assert.True(File.Exists(taken));
             Assert.Equal(1, PlayerPrefs.GetInt("FileNumber"));
             Run(4.8f);
             Assert.True(File.Exists(taken));
             Run(0.4f);
             Assert.False(File.Exists(taken));
-            Assert.True(File.Exists(Path.Combine(external, "DCIM", "Camera", "Rentaria1.jpg")));
+            Assert.True(File.Exists(Path.Combine(external, "DCIM", "Camera", "Rentaria1.png")));
+
+            // After a reinstall resets the count, the next picture takes a number still free.
+            PlayerPrefs.SetInt("FileNumber", 0);
+            Host.Frame(0.05f, TouchAt(button.transform.position));
+            Run(5.2f);
+            Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "Rentaria*"));
+            Assert.True(File.Exists(Path.Combine(external, "DCIM", "Camera", "Rentaria2.png")));
         }
         finally
         {
