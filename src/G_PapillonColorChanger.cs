@@ -41,14 +41,14 @@ public class G_PapillonColorChanger : MonoBehaviour {
                 // particle per frame.
                 if (randomVariable > 90)
                 {
-                    m_Particles[i].color = new Color32((byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)(255));
+                    m_Particles[i].color = new Color32((byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)Random.Range(0, 255), 255);
                     // Doubling only below 10 caps growth: a speed of 3 goes to 6, then 12, then
                     // stays.
                     if (m_Particles[i].velocity.magnitude < 10)
                     {
                         m_Particles[i].velocity *= 2;
                     }
-                    Debug.Log(("velocity = " + m_Particles[i].velocity.magnitude));
+                    Debug.Log("velocity = " + m_Particles[i].velocity.magnitude);
                 }
 
             }

@@ -18,7 +18,7 @@ public class SQ_Global_Manager : MonoBehaviour
 	public float	globalReleasedLevel
 	{
 		// 0, 1/3, 2/3 or 1, depending on how many of the three flags are set.
-		get { int n = 0; n += butterflyReleased? 1 : 0; n += flowerReleased? 1 : 0; n += sunReleased? 1 : 0; return (float)n/3f; }
+		get { int n = 0; n += butterflyReleased? 1 : 0; n += flowerReleased? 1 : 0; n += sunReleased? 1 : 0; return n/3f; }
 	}
 
 

@@ -10,7 +10,7 @@ public class SQ_VillaDIsle : MonoBehaviour {
     const int		nbSteps					= 15;
 
     SQ_VillaDIsleBackground background;
-    SQ_VillaDIsleStep[]	steps = new SQ_VillaDIsleStep[15];
+    SQ_VillaDIsleStep[]	steps = new SQ_VillaDIsleStep[nbSteps];
 
     public List<SQ_VillaPapillon> Papillons = new List<SQ_VillaPapillon>();
 
@@ -44,8 +44,7 @@ public class SQ_VillaDIsle : MonoBehaviour {
                     steps[i] = stepScript;
         }
         Transform  t = this.transform.Find("Decors");
-        var        b = t.gameObject.AddComponent(typeof(SQ_VillaDIsleBackground)) as SQ_VillaDIsleBackground;       
-                    background = b;
+        background = t.gameObject.AddComponent(typeof(SQ_VillaDIsleBackground)) as SQ_VillaDIsleBackground;
 
         TransformSteps(false, true);
     }

@@ -154,8 +154,7 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
             for (int i = 0; i < smoothPositions.Length - 1; i++) {
                 smoothPositions[i] = smoothPositions[i + 1];
             }
-            Vector3 rotationCameraRelativeProjected = CamAngleScript.CameraRelativePosition;
-            smoothPositions[smoothPositions.Length - 1] = rotationCameraRelativeProjected;
+            smoothPositions[smoothPositions.Length - 1] = CamAngleScript.CameraRelativePosition;
             float rotationCameraRelativeProjected_Z = CamAngleScript.CameraTiltZ;
 
             // Before the butterfly is unlocked the player moves at one fifth speed.

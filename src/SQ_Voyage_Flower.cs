@@ -43,7 +43,6 @@ public class SQ_Voyage_Flower : MonoBehaviour {
     
 
     void OnTriggerEnter(Collider col){
-        ;
         // Only the player object triggers the hide; other colliders are ignored.
         if (col.gameObject == voyage_player.gameObject) {
             voyage_player.CollideWithFlower(this);

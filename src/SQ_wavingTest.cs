@@ -109,7 +109,7 @@ public class SQ_wavingTest : MonoBehaviour {
         for (int i = 0; i < vertices.Length; i++) {
             // Eases each vertex a speed*deltaTime fraction of the way toward its target each
             // frame.
-            vertices[i] = Vector3.Lerp(vertices[i], targets[i] + addit, speed * Time.deltaTime); ;
+            vertices[i] = Vector3.Lerp(vertices[i], targets[i] + addit, speed * Time.deltaTime);
 
         }
         

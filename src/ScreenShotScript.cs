@@ -56,14 +56,10 @@ public class ScreenShotScript : MonoBehaviour
             tex.text += " / pase == began";
 
 
-            Ray ray = new Ray();
-            RaycastHit[] hits;
-
-
-            ray = Camera.main.ScreenPointToRay(
+            Ray ray = Camera.main.ScreenPointToRay(
             new Vector3(Input.touches[0].position.x, Input.touches[0].position.y, 0));
 
-            hits = Physics.RaycastAll(ray, 1000);
+            RaycastHit[] hits = Physics.RaycastAll(ray, 1000);
             tex.text = tex.text + string.Empty + hits.Length + " objs touchés ";
 
             bool objTouched = false;

@@ -203,7 +203,7 @@ namespace Lien.G
 				SubSub.transform.parent = fleur.transform;
 				SubSub.transform.localPosition = Vector3.zero;
 
-				G_GeometrieSubElement subElement = SubSub.AddComponent<G_GeometrieSubElement> () as G_GeometrieSubElement;
+				G_GeometrieSubElement subElement = SubSub.AddComponent<G_GeometrieSubElement> ();
 
 				subElement.intensite = 2 ;
 				subElement.rootElement = geoElement;
