@@ -38,36 +38,36 @@ public class GetCameraTargetAngleScript : MonoBehaviour
             HorizontalAngle = HorizontalAngle / System.Math.PI * 180;
             VerticalAngle = VerticalAngle / System.Math.PI * 180;
 
-            Quaternion inverse_camera_rotation = Quaternion.Inverse(this.transform.rotation) * LookingCamera.transform.rotation;
+            Quaternion cameraRelativeRotation = Quaternion.Inverse(this.transform.rotation) * LookingCamera.transform.rotation;
 
 
             // eulerAngles runs from 0 to 360, so values above 180 are shifted down, turning 350
             // into −10.
-            if (inverse_camera_rotation.eulerAngles.x > 180)
+            if (cameraRelativeRotation.eulerAngles.x > 180)
             {
-                CameraTiltX = inverse_camera_rotation.eulerAngles.x - 360;
+                CameraTiltX = cameraRelativeRotation.eulerAngles.x - 360;
             }
             else
             {
-                CameraTiltX = inverse_camera_rotation.eulerAngles.x;
+                CameraTiltX = cameraRelativeRotation.eulerAngles.x;
             }
 
-            if (inverse_camera_rotation.eulerAngles.y > 180)
+            if (cameraRelativeRotation.eulerAngles.y > 180)
             {
-                CameraTiltY = inverse_camera_rotation.eulerAngles.y - 360;
+                CameraTiltY = cameraRelativeRotation.eulerAngles.y - 360;
             }
             else
             {
-                CameraTiltY = inverse_camera_rotation.eulerAngles.y;
+                CameraTiltY = cameraRelativeRotation.eulerAngles.y;
             }
 
-            if (inverse_camera_rotation.eulerAngles.z > 180)
+            if (cameraRelativeRotation.eulerAngles.z > 180)
             {
-                CameraTiltZ = inverse_camera_rotation.eulerAngles.z - 360;
+                CameraTiltZ = cameraRelativeRotation.eulerAngles.z - 360;
             }
             else
             {
-                CameraTiltZ = inverse_camera_rotation.eulerAngles.z;
+                CameraTiltZ = cameraRelativeRotation.eulerAngles.z;
             }
         }
     }

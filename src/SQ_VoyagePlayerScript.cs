@@ -155,7 +155,7 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
                 smoothPositions[i] = smoothPositions[i + 1];
             }
             smoothPositions[smoothPositions.Length - 1] = CamAngleScript.CameraRelativePosition;
-            float rotationCameraRelativeProjected_Z = CamAngleScript.CameraTiltZ;
+            float cameraTiltZ = CamAngleScript.CameraTiltZ;
 
             // Before the butterfly is unlocked the player moves at one fifth speed.
             if (!SQ_MANAGER.butterflyReleased) transform.Translate(0f, 0f, playerSpeed * Time.deltaTime / 5.0f, Space.Self);
@@ -175,8 +175,8 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
                 }
             }
 
-            Vector3 cosCamRelativePlayerPos = transform.InverseTransformPoint(targetLookAt.position);
-            float angle = Mathf.Atan2(cosCamRelativePlayerPos.x, cosCamRelativePlayerPos.z); // angle  forward Camera et objectif
+            Vector3 targetRelativePosition = transform.InverseTransformPoint(targetLookAt.position);
+            float angle = Mathf.Atan2(targetRelativePosition.x, targetRelativePosition.z); // angle  forward Camera et objectif
             // The turn strength grows with the angle to the target: 0 when facing it, the full 30
             // degrees when facing away.
             float customAngle = Mathf.Lerp(0, autoRotateAngle, Mathf.Abs(angle / Mathf.PI)); // plus on se rapproche de la direction à rejoindre,  
@@ -189,8 +189,8 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
                 }
             } else {
                 // Manual tilt is clamped to plus or minus 30 degrees.
-                if (rotationCameraRelativeProjected_Z > 30f) rotationCameraRelativeProjected_Z = 30f;
-                if (rotationCameraRelativeProjected_Z < -30f) rotationCameraRelativeProjected_Z = -30f;
+                if (cameraTiltZ > 30f) cameraTiltZ = 30f;
+                if (cameraTiltZ < -30f) cameraTiltZ = -30f;
             }
 
             float rotateAngle;
@@ -198,13 +198,13 @@ public class SQ_VoyagePlayerScript : MonoBehaviour {
                 // For one second after switching mode the angle blends from the old source to the
                 // new one to avoid a jump.
                 if (Time.time -autoRotationBeginTime < 1f) {
-                    rotateAngle = Mathf.Lerp(Mathf.Clamp(rotationCameraRelativeProjected_Z, -30f, 30f), customAngle, Time.time - autoRotationBeginTime);
+                    rotateAngle = Mathf.Lerp(Mathf.Clamp(cameraTiltZ, -30f, 30f), customAngle, Time.time - autoRotationBeginTime);
                 } else {
                     rotateAngle = customAngle;
                 }
             } else {
-                if (Time.time -autoRotationEndingTime < 1f) rotateAngle = Mathf.Lerp(customAngle, rotationCameraRelativeProjected_Z, Time.time - autoRotationEndingTime);
-                else rotateAngle = rotationCameraRelativeProjected_Z;
+                if (Time.time -autoRotationEndingTime < 1f) rotateAngle = Mathf.Lerp(customAngle, cameraTiltZ, Time.time - autoRotationEndingTime);
+                else rotateAngle = cameraTiltZ;
             }
 
             // Rotation 

@@ -161,14 +161,14 @@ public class ScreenShotScript : MonoBehaviour
                             {
                                 using (AndroidJavaObject external = classEnvironment.CallStatic<AndroidJavaObject>("getExternalStorageDirectory"))
                                 {
-                                    string[] StringArray1 = new string[1];
+                                    string[] filePaths = new string[1];
 
-									StringArray1[0] = myDCIMFolderLocation+finalFileName;
+									filePaths[0] = myDCIMFolderLocation+finalFileName;
 
 
-                                    string[] StringArray2 = new string[1];
-                                    StringArray2[0] = "image/png";
-                                    classMedia.CallStatic("scanFile", context, StringArray1, StringArray2, null);
+                                    string[] mimeTypes = new string[1];
+                                    mimeTypes[0] = "image/png";
+                                    classMedia.CallStatic("scanFile", context, filePaths, mimeTypes, null);
                                 }
                             }
                         }

@@ -157,17 +157,17 @@ public class StopShaking : MonoBehaviour
 	{
 		if (Input.touchCount > 0)
 		{
-			bool aa = false;
+			bool touchBegan = false;
 
 			foreach (Touch touch in Input.touches)
 			{
 				if (touch.phase == TouchPhase.Began)
 				{
-					aa = true;
+					touchBegan = true;
 				}
 			}
 
-			if (aa)
+			if (touchBegan)
 			{
 				actif += 1;
 			}
@@ -297,17 +297,17 @@ public class StopShaking : MonoBehaviour
 	{
 		if (Input.touchCount > 0)
 		{
-			bool aa = false;
+			bool touchBegan = false;
 
 			foreach (Touch touch in Input.touches)
 			{
 				if (touch.phase == TouchPhase.Began)
 				{
-					aa = true;
+					touchBegan = true;
 				}
 			}
 
-			if (aa)
+			if (touchBegan)
 			{
 				actif += 1;
 			}
@@ -373,17 +373,17 @@ public class StopShaking : MonoBehaviour
 	{
 		if (Input.touchCount > 0)
 		{
-			bool aa = false;
+			bool touchBegan = false;
 
 			foreach (Touch touch in Input.touches)
 			{
 				if (touch.phase == TouchPhase.Began)
 				{
-					aa = true;
+					touchBegan = true;
 				}
 			}
 
-			if (aa)
+			if (touchBegan)
 			{
 				actif += 1;
 			}

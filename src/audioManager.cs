@@ -47,8 +47,8 @@ public class audioManager : MonoBehaviour {
         audioManager TargetManager = null;
         try
         {
-            GameObject mu = GameObject.Find("audioMANAGER");
-            TargetManager = mu.GetComponent<audioManager>();
+            GameObject managerObject = GameObject.Find("audioMANAGER");
+            TargetManager = managerObject.GetComponent<audioManager>();
         }
         catch (System.Exception)
         {
@@ -79,15 +79,15 @@ public class audioManager : MonoBehaviour {
     /// </summary>
     public void PlaySoundQuad()
     {
-        int Var = Random.Range(15, 25);
-        Var = this.melodieA[this.melodieCursor++];
+        int rootNote = Random.Range(15, 25);
+        rootNote = this.melodieA[this.melodieCursor++];
         if(this.melodieCursor >= this.melodieA.Length)
         {
             this.melodieCursor = 0;
         }
-        GetComponent<AudioSource>().PlayOneShot(notes[Var + 2]);
-        GetComponent<AudioSource>().PlayOneShot(notes[Var + 7]);
-        GetComponent<AudioSource>().PlayOneShot(notes[Var - 7]);
+        GetComponent<AudioSource>().PlayOneShot(notes[rootNote + 2]);
+        GetComponent<AudioSource>().PlayOneShot(notes[rootNote + 7]);
+        GetComponent<AudioSource>().PlayOneShot(notes[rootNote - 7]);
     }
 
     public void _PlaySoundEvent(int NoteMin, int NoteMax)

@@ -103,9 +103,9 @@ namespace Lien.G
 				
 	
 				Fleurs [0].AddComponent<G_FlowerFadeOut> ();
-				G_FlowerFadeIn tmp = Fleurs [0].GetComponent<G_FlowerFadeIn> ();
-				if (tmp != null) {
-					tmp.enabled = false;
+				G_FlowerFadeIn fadeIn = Fleurs [0].GetComponent<G_FlowerFadeIn> ();
+				if (fadeIn != null) {
+					fadeIn.enabled = false;
 				}
 
 				Fleurs.RemoveAt (0);
