@@ -34,8 +34,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public Type requiredType;
+        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -88,7 +88,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponent(required.m_Type0) == null) AddComponent(required.m_Type0);
+                if (GetComponent(required.requiredType) == null) AddComponent(required.requiredType);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;

@@ -58,7 +58,6 @@ namespace UnityEngine
 
         public void Play() { Play(true); }
         public void Play(bool withChildren) { SetPlaying(true, withChildren); }
-        public void Stop() { Stop(true); }
         /// <summary>Stops emitting; the particles alive live on.</summary>
         public void Stop(bool withChildren) { SetPlaying(false, withChildren); }
 
